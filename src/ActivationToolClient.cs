@@ -8,16 +8,6 @@ using ActivationTool.Forms;
 using ActivationTool.ActivationService;
 
 namespace ActivationTool {
-  internal enum ToolMode
-  {
-    Activation_FullUI,
-    Activation_PartialUI,
-    Activation_NoUI,
-    Deactivation,
-    Reactivation,
-    KeyQuery,
-  }
-
   /// <summary>
   /// This enum represents the giant list of all bitmask values that the server can control
   /// through the License Features Mask (LFM) integer.
