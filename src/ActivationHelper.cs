@@ -330,8 +330,10 @@ namespace ActivationTool
 				// Both files are created (truncated) here, before the service call; the flags let
 				// Close(false) remove them if activation fails later.
 				m_licWriter = new StreamWriter(licPath);
+				m_licPath = licPath;
 				m_bLicFileCreated = true;
 				m_keyWriter = new StreamWriter(keyPath);
+				m_keyPath = keyPath;
 				m_bKeyFileCreated = true;
 			}
 
