@@ -125,6 +125,12 @@ namespace ActivationTool
 
         private class ThreadGuard
         {
+            // The explicit static constructor keeps the instance from being built before its
+            // first use.
+            static ThreadGuard()
+            {
+            }
+
             internal static readonly LocalizationHelper Instance = new LocalizationHelper();
         }
     }

@@ -134,11 +134,26 @@ namespace ActivationTool
 
         internal static Logger Init()
         {
-            return ThreadGuard.Instance;
+            try
+            {
+                return ThreadGuard.Instance;
+            }
+            catch (TypeInitializationException e)
+            {
+                // The constructor's LogfileException reaches the caller wrapped by the type
+                // initializer.
+                throw e.InnerException;
+            }
         }
 
         private class ThreadGuard
         {
+            // The explicit static constructor keeps the instance from being built before its
+            // first use.
+            static ThreadGuard()
+            {
+            }
+
             internal static readonly Logger Instance = new Logger();
         }
     }
