@@ -2,7 +2,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -178,7 +177,7 @@ namespace ActivationTool.Tests
         /// asks for them.
         /// </summary>
         [Fact]
-        public void TheProxyOptionsSendTheRequestThroughTheProxy()
+        public async Task TheProxyOptionsSendTheRequestThroughTheProxy()
         {
             TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
             proxy.Start();
@@ -207,7 +206,7 @@ namespace ActivationTool.Tests
             int port = ((IPEndPoint)proxy.LocalEndpoint).Port;
             Assert.Equal(-7, m_tool.Run(out _, exe, "-keyquery", "-key", "PK-1", "-proxyaddress", "http://127.0.0.1:" + port,
                 "-proxycredentialtype", "basic", "-username", "u", "-password", "s3cret"));
-            Assert.True(serve.Wait(10000));
+            Assert.Same(serve, await Task.WhenAny(serve, Task.Delay(10000)));
             proxy.Stop();
             Assert.Contains("POST http://activation.invalid:8733/ActivationService.svc HTTP/1.1", seen.ToString());
             Assert.Contains("Proxy-Authorization: Basic " + System.Convert.ToBase64String(Encoding.ASCII.GetBytes("u:s3cret")), seen.ToString());
