@@ -131,9 +131,12 @@ namespace ActivationTool.Tests
         /// </summary>
         internal string WaitForWindow(string title)
         {
-            Process search = Start("timeout", "30 xdotool search --sync --onlyvisible --name " + Quote("^" + title + "$"));
-            string found = search.StandardOutput.ReadToEnd().Trim();
-            search.WaitForExit();
+            string found = "";
+            for (int i = 0; i < 300 && found.Length == 0; ++i)
+            {
+                Thread.Sleep(100);
+                found = Visible(title).Trim();
+            }
             Assert.True(found.Length > 0, "no window " + title);
             return found.Split('\n')[0].Trim();
         }
@@ -144,7 +147,29 @@ namespace ActivationTool.Tests
         internal void Keys(string window, string keys)
         {
             Thread.Sleep(300);
-            Start("xdotool", "windowfocus --sync " + window + " key --delay 50 " + keys).WaitForExit();
+            Start("xdotool", "windowfocus --sync " + window + " sleep 0.3 key --delay 50 " + keys).WaitForExit();
+        }
+
+        /// <summary>
+        /// Answers the message box with this title from the keyboard and waits until it is gone,
+        /// so that a box with the same title after it is not taken for it.
+        /// </summary>
+        internal void Answer(string title, string keys)
+        {
+            string box = WaitForWindow(title);
+            Keys(box, keys);
+            for (int i = 0; i < 100 && Visible(title).Contains(box); ++i)
+            {
+                Thread.Sleep(100);
+            }
+        }
+
+        static string Visible(string title)
+        {
+            Process search = Start("xdotool", "search --onlyvisible --name " + Quote("^" + title + "$"));
+            string found = search.StandardOutput.ReadToEnd();
+            search.WaitForExit();
+            return found;
         }
 
         /// <summary>
@@ -159,7 +184,7 @@ namespace ActivationTool.Tests
 
         internal void Type(string window, string text)
         {
-            Start("xdotool", "windowfocus --sync " + window + " type --delay 20 " + Quote(text)).WaitForExit();
+            Start("xdotool", "windowfocus --sync " + window + " sleep 0.3 type --delay 20 " + Quote(text)).WaitForExit();
         }
 
         internal int WindowHeight(string window)

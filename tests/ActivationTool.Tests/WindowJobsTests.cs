@@ -31,7 +31,7 @@ namespace ActivationTool.Tests
                 m_tool.Keys(form, "Tab Tab Tab");
                 m_tool.Type(form, licPath);
                 m_tool.Keys(form, "Return");
-                m_tool.Keys(m_tool.WaitForWindow("Activation Error"), "Return");
+                m_tool.Answer("Activation Error", "Return");
                 m_tool.ClickKeyField(form);
                 m_tool.Keys(form, "Escape");
                 Assert.Equal(-2, ToolFixture.Exit(tool));
@@ -62,7 +62,7 @@ namespace ActivationTool.Tests
                 int height = m_tool.WindowHeight(form);
                 Assert.InRange(fullHeight - height, 2 * 20, 2 * 40);
                 m_tool.Keys(form, "Return");
-                m_tool.Keys(m_tool.WaitForWindow("Activation Error"), "Return");
+                m_tool.Answer("Activation Error", "Return");
                 m_tool.ClickKeyField(form);
                 m_tool.Keys(form, "Escape");
                 Assert.Equal(-2, ToolFixture.Exit(tool));
@@ -77,7 +77,7 @@ namespace ActivationTool.Tests
             string requests = m_tool.RequestsDuring(() =>
             {
                 Process tool = m_tool.StartTool(m_tool.Exe, "-noui", "-key", "NK-1", "-licpath", licPath);
-                m_tool.Keys(m_tool.WaitForWindow("Activation Error"), "Return");
+                m_tool.Answer("Activation Error", "Return");
                 Assert.Equal(-2, ToolFixture.Exit(tool));
             });
             Assert.Contains("<activationKey>NK-1</activationKey>", requests);
@@ -92,14 +92,14 @@ namespace ActivationTool.Tests
         {
             string licPath = Path.Combine(m_tool.NewFolder(), "lf.licx");
             Process tool = m_tool.StartTool(m_tool.Exe, "-noui", "-recoveronerror", "-key", "RK-1", "-licpath", licPath);
-            m_tool.Keys(m_tool.WaitForWindow("Activation Error"), "Return");
-            m_tool.Keys(m_tool.WaitForWindow("Activation Error"), "Return");
+            m_tool.Answer("Activation Error", "Return");
+            m_tool.Answer("Activation Error", "Return");
             string form = m_tool.WaitForWindow("Product Activation");
             string requests = m_tool.RequestsDuring(() =>
             {
                 m_tool.ClickKeyField(form);
                 m_tool.Keys(form, "Return");
-                m_tool.Keys(m_tool.WaitForWindow("Activation Error"), "Return");
+                m_tool.Answer("Activation Error", "Return");
             });
             Assert.Contains("<activationKey>RK-1</activationKey>", requests);
             m_tool.ClickKeyField(form);
@@ -120,10 +120,10 @@ namespace ActivationTool.Tests
             string requests = m_tool.RequestsDuring(() =>
             {
                 Process tool = m_tool.StartTool(m_tool.Exe, "-deactivate", "-key", "DK-9");
-                m_tool.Keys(m_tool.WaitForWindow("Deactivation Error"), answer);
+                m_tool.Answer("Deactivation Error", answer);
                 if (calls == 2)
                 {
-                    m_tool.Keys(m_tool.WaitForWindow("Deactivation Error"), "Return");
+                    m_tool.Answer("Deactivation Error", "Return");
                 }
                 Assert.Equal(exitCode, ToolFixture.Exit(tool));
             });
@@ -138,8 +138,8 @@ namespace ActivationTool.Tests
             string requests = m_tool.RequestsDuring(() =>
             {
                 Process tool = m_tool.StartTool(m_tool.Exe, "-noui", "-key", "OK-1", "-licpath", licPath);
-                m_tool.Keys(m_tool.WaitForWindow("Confirm Overwrite"), "Tab Return");
-                m_tool.Keys(m_tool.WaitForWindow("Activation Error"), "Return");
+                m_tool.Answer("Confirm Overwrite", "Tab Return");
+                m_tool.Answer("Activation Error", "Return");
                 Assert.Equal(-2, ToolFixture.Exit(tool));
             });
             Assert.Equal("", requests);
