@@ -22,7 +22,6 @@ namespace ActivationTool.Tests
         internal string Root { get; }
         internal string Work { get; }
         internal string Exe { get; }
-        internal int Port { get; }
 
         public ToolFixture()
         {
@@ -36,17 +35,17 @@ namespace ActivationTool.Tests
 
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            Port = ((IPEndPoint)free.LocalEndpoint).Port;
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
 
-            m_stub = Start("python3", Quote(Path.Combine(Root, "stubs", "activation_service.py")) + " " + Port);
+            m_stub = Start("python3", Quote(Path.Combine(Root, "stubs", "activation_service.py")) + " " + port);
             m_stub.ErrorDataReceived += (s, e) => { lock (m_requests) m_requests.AppendLine(e.Data); };
             m_stub.BeginErrorReadLine();
             for (int i = 0; ; ++i)
             {
                 try
                 {
-                    new TcpClient("127.0.0.1", Port).Close();
+                    new TcpClient("127.0.0.1", port).Close();
                     break;
                 }
                 catch (SocketException) when (i < 100)
@@ -54,7 +53,7 @@ namespace ActivationTool.Tests
                     Thread.Sleep(100);
                 }
             }
-            Exe = Install("http://localhost:" + Port + "/ActivationService.svc", "4");
+            Exe = Install("http://localhost:" + port + "/ActivationService.svc", "4");
         }
 
         /// <summary>
