@@ -129,7 +129,7 @@ namespace ActivationTool
 
         internal static void Log(string msg)
         {
-            ThreadGuard.Instance.LogToFile(msg);
+            Init().LogToFile(msg);
         }
 
         internal static Logger Init()

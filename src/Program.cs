@@ -80,7 +80,15 @@ namespace ActivationTool
 			{
 				if(result != LoggingFailure)
 				{
-					Logger.Log(string.Format(Resources.MSG_TOOL_EXIT, result));
+					// After an earlier error the log may be opened here for the first time; if
+					// it cannot be, that error's result stands.
+					try
+					{
+						Logger.Log(string.Format(Resources.MSG_TOOL_EXIT, result));
+					}
+					catch( LogfileException )
+					{
+					}
 				}
 			}
 		}

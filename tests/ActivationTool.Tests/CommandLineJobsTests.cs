@@ -158,6 +158,7 @@ namespace ActivationTool.Tests
             Assert.Contains("Activation tool exited with code -4", text);
 
             Assert.Equal(-6, m_tool.Run("-keyquery", "-key", "LK-2", "-logpath", Path.Combine(dir, "missing", "log.txt")));
+            Assert.Equal(-1, m_tool.Run("-logpath", Path.Combine(dir, "missing", "log.txt"), "-bogus"));
         }
 
         /// <summary>
