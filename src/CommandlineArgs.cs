@@ -460,7 +460,7 @@ namespace ActivationTool
                         }
                         // Upper-cased so LookupCulture can match its upper-case codes, e.g.
                         // "zh-tw" becomes "ZH-TW".
-                        Language = args[i].ToUpper();
+                        Language = args[i].ToUpperInvariant();
                         break;
 
                     case "-key":
@@ -769,9 +769,8 @@ namespace ActivationTool
             {
                 throw new ArgumentException();
             }
-            // Direct assignment is possible only because ValidateReactivation already ran; the
-            // setter would throw if -nokeyfile had also been given.
-            NoKeyFile = true;
+            // Assigned to the field, since the setter would throw if -nokeyfile had also been given.
+            Instance.m_NoKeyFile = true;
         }
 
         private static void Validate()
