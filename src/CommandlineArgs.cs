@@ -658,11 +658,11 @@ namespace ActivationTool
                         break;
 
                     case "-communityusersasrestrictedusers":
-                        licenseFeaturesMask = (licenseFeaturesMask ?? 0) | 1;
+                        licenseFeaturesMask = (licenseFeaturesMask ?? 0) | (int)LicenseFeaturesMaskFlags.CommunityUsersAsRestrictedUsers;
                         break;
 
                     case "-combinequickfieldsblocks":
-                        licenseFeaturesMask = (licenseFeaturesMask ?? 0) | 2;
+                        licenseFeaturesMask = (licenseFeaturesMask ?? 0) | (int)LicenseFeaturesMaskFlags.CombineQuickFieldsBlocks;
                         break;
 
                     default:
