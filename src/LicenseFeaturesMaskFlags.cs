@@ -1,12 +1,3 @@
-using System.ServiceModel;
-using System.ServiceModel.Configuration;
-using System.Windows.Forms;
-using System.Resources;
-using System.ServiceModel.Description;
-
-using ActivationTool.Forms;
-using ActivationTool.ActivationService;
-
 namespace ActivationTool {
   /// <summary>
   /// This enum represents the giant list of all bitmask values that the server can control
